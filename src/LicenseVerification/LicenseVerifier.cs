@@ -11,9 +11,9 @@ namespace LicenseVerification
         public static bool IsLicenseFileValid(byte[] licenseFile)
         {
             bool result;
-            lock (ewmtyr6uXeyrHbdb80.elI4PINELOI1HRX3QS.eYkjhWQ2X5)
+            lock (ewmtyr6uXeyrHbdb80.HardwareLicenseProvider.SyncRoot)
             {
-            	result = (new ewmtyr6uXeyrHbdb80.elI4PINELOI1HRX3QS().ePjJJh3sw(null, typeof(LicenseVerifier), null, true, false, false, false, "", "", licenseFile, false, true, false) != null);
+            	result = (new ewmtyr6uXeyrHbdb80.HardwareLicenseProvider().ePjJJh3sw(null, typeof(LicenseVerifier), null, true, false, false, false, "", "", licenseFile, false, true, false) != null);
             }
             return result;
         }
@@ -21,9 +21,9 @@ namespace LicenseVerification
         public static byte[] LoadLicenseData(byte[] licenseFile)
         {
         	LicenseData = new byte[0];
-            lock (ewmtyr6uXeyrHbdb80.elI4PINELOI1HRX3QS.eYkjhWQ2X5)
+            lock (ewmtyr6uXeyrHbdb80.HardwareLicenseProvider.SyncRoot)
             {
-            	new ewmtyr6uXeyrHbdb80.elI4PINELOI1HRX3QS().ePjJJh3sw(null, typeof(LicenseVerifier), null, true, false, false, false, "", "", licenseFile, false, false, true);
+            	new ewmtyr6uXeyrHbdb80.HardwareLicenseProvider().ePjJJh3sw(null, typeof(LicenseVerifier), null, true, false, false, false, "", "", licenseFile, false, false, true);
             }
             return LicenseData;
         }

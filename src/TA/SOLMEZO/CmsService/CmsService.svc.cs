@@ -116,10 +116,10 @@ namespace TA.SOLMEZO.CmsService
         public Result<ClientInfo> RegisterClient(ClientInfo client)
         {
 
-            var result = cmsBusiness.RegisterClient(client);
-            cmsBusiness.AddClientDetToCMSTransaction(client, result, CmsResources.AssemblyList_RegisterClient);
             try
             {
+                var result = cmsBusiness.RegisterClient(client);
+                cmsBusiness.AddClientDetToCMSTransaction(client, result, CmsResources.AssemblyList_RegisterClient);
                 //Return result
                 return ResultsInfo.SetandLogResult<ClientInfo>(result, Modules.CMSBusiness, new StackFrame().GetMethod().Name);
             }
@@ -138,10 +138,10 @@ namespace TA.SOLMEZO.CmsService
         /// <returns>List of Error Messages based on operation or token for success</returns>
         public Result<ClientInfo> ClientLogin(ClientInfo client)
         {
-            var result = cmsBusiness.ClientLogin(client);
-            cmsBusiness.AddClientDetToCMSTransaction(client, result, CmsResources.AssemblyList_ClientLogin);
             try
             {
+                var result = cmsBusiness.ClientLogin(client);
+                cmsBusiness.AddClientDetToCMSTransaction(client, result, CmsResources.AssemblyList_ClientLogin);
                 //Return result
                 return ResultsInfo.SetandLogResult<ClientInfo>(result, Modules.CMSBusiness, new StackFrame().GetMethod().Name);
             }
@@ -193,10 +193,9 @@ namespace TA.SOLMEZO.CmsService
         /// </summary>
         public Result<ClientInfo> UpdateApplicationPath(ClientInfo client)
         {
-            var result = cmsBusiness.UpdateApplicationPath(client);
-
             try
             {
+                var result = cmsBusiness.UpdateApplicationPath(client);
                 //Return result
                 return result;
             }
@@ -214,10 +213,10 @@ namespace TA.SOLMEZO.CmsService
         /// </summary>
         public Result<ClientInfo> AutoLogin(ClientInfo client)
         {
-            var result = cmsBusiness.CheckforAutoLogin(client);
-            cmsBusiness.AddClientDetToCMSTransaction(client, result, CmsResources.AssemblyList_AutoLogin);
             try
             {
+                var result = cmsBusiness.CheckforAutoLogin(client);
+                cmsBusiness.AddClientDetToCMSTransaction(client, result, CmsResources.AssemblyList_AutoLogin);
                 //Return result
                 return ResultsInfo.SetandLogResult<ClientInfo>(result, Modules.CMSBusiness, new StackFrame().GetMethod().Name);
             }
