@@ -103,9 +103,10 @@ namespace TA.SOLMEZO.RMS.BL
         /// </summary>
         public bool IsOverWirte(string fileName, string folderPath, ClientInfo client, string clientChecksum)
         {
+            if (!CheckPermission(client, folderPath, f => f.CanRead).IsSuccess)
+                return false;
             RMSFileInfo info = GetFileInfo(folderPath, fileName);
-            return CheckPermission(client, folderPath, f => f.CanRead).IsSuccess && info != null && !info.IsFolder
-                && !string.Equals(info.CheckSum, clientChecksum, StringComparison.OrdinalIgnoreCase);
+            return info != null && !info.IsFolder && !string.Equals(info.CheckSum, clientChecksum, StringComparison.OrdinalIgnoreCase);
         }
 
         /// <summary>
