@@ -73,7 +73,7 @@ namespace CmsService.Tests
         {
             Result<Permissions> permissions = Service.GetPermissions(Login("alice"));
 
-            Assert.Equal(3, permissions.Value.Folders.Count);
+            Assert.Equal(4, permissions.Value.Folders.Count);
             FolderInfo archive = permissions.Value.Folders.Single(f => f.FolderPath == "Archive");
             Assert.True(archive.CanRead && archive.CanDelete && !archive.CanWrite);
         }
@@ -86,11 +86,13 @@ namespace CmsService.Tests
             FolderInfo tests = Service.GetSpecificFolderPermissions(alice, "Projects/Tests/Unit").Value;
             FolderInfo docs = Service.GetSpecificFolderPermissions(alice, "Projects\\Docs").Value;
             FolderInfo bobTests = Service.GetSpecificFolderPermissions(Login("bob"), "Projects/Tests").Value;
+            FolderInfo locked = Service.GetSpecificFolderPermissions(alice, "Projects/Tests/Locked/Old").Value;
             FolderInfo other = Service.GetSpecificFolderPermissions(alice, "Other").Value;
 
             Assert.True(tests.CanRead && tests.CanWrite && tests.CanDelete);
             Assert.True(docs.CanRead && !docs.CanWrite && !docs.CanDelete);
             Assert.True(bobTests.CanRead && !bobTests.CanWrite);
+            Assert.False(locked.CanRead || locked.CanWrite || locked.CanDelete);
             Assert.False(other.CanRead || other.CanWrite || other.CanDelete);
         }
 

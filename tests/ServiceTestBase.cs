@@ -12,7 +12,7 @@ namespace CmsService.Tests
 {
     /// <summary>
     /// Each test starts with no clients, an empty repository and two groups:
-    /// Readers (alice, bob): Projects read, Archive read; Writers (alice): Projects\Tests all rights, Archive delete.
+    /// Readers (alice, bob): Projects read, Archive read, Projects/Tests/Locked none; Writers (alice): Projects\Tests all rights, Archive delete.
     /// </summary>
     public abstract class ServiceTestBase
     {
@@ -27,7 +27,7 @@ namespace CmsService.Tests
             File.Delete(Settings + "Clients.xml");
             CMSDataAccess.Write(Settings + "Groups.xml", new List<GroupInfo>
             {
-                new GroupInfo { GroupName = "Readers", Members = { "alice", "bob" }, Folders = { new FolderInfo { FolderPath = "Projects", CanRead = true }, new FolderInfo { FolderPath = "Archive", CanRead = true } } },
+                new GroupInfo { GroupName = "Readers", Members = { "alice", "bob" }, Folders = { new FolderInfo { FolderPath = "Projects", CanRead = true }, new FolderInfo { FolderPath = "Archive", CanRead = true }, new FolderInfo { FolderPath = "Projects/Tests/Locked" } } },
                 new GroupInfo { GroupName = "Writers", Members = { "alice" }, Folders = { new FolderInfo { FolderPath = "Projects\\Tests", CanRead = true, CanWrite = true, CanDelete = true }, new FolderInfo { FolderPath = "Archive", CanDelete = true } } }
             });
             Service.InitializeCore();
