@@ -43,6 +43,8 @@ namespace CmsService.Tests
 
             Assert.True(Service.ClientLogin(client).IsSuccess);
             Assert.Equal("D:\\Other", Service.GetClient("alice").Value.ApplicationPath);
+            client.Token = "wrong";
+            Assert.Throws<FaultException>(() => Service.ResetApplicatioPath(client));
         }
 
         [Fact]
@@ -53,6 +55,8 @@ namespace CmsService.Tests
 
             Assert.True(Service.UpdateApplicationPath(client).IsSuccess);
             Assert.Equal("D:\\New", Service.GetClient("alice").Value.ApplicationPath);
+            File.WriteAllText(Settings + CmsResources.CMSClientsFilePath, "not xml");
+            Assert.False(Service.UpdateApplicationPath(client).IsSuccess);
         }
 
         [Fact]

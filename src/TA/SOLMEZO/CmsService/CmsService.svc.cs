@@ -161,11 +161,14 @@ namespace TA.SOLMEZO.CmsService
         {
             try
             {
-                cmsBusiness.ResetApplicationPath(clientInfo);
+                var result = cmsBusiness.ResetApplicationPath(clientInfo);
+                if (!result.IsSuccess)
+                    throw new FaultException(result.ResultMessage);
             }
             catch (Exception ex)
             {
                 ApplicationLog.Write(LogTypes.ERROR, Modules.CMSBusiness, new StackFrame().GetMethod().Name, string.Empty, ex);
+                throw new FaultException(ex.Message);
             }
         }
         #endregion ResetApplicatioPath
