@@ -153,7 +153,7 @@ namespace TA.SOLMEZO.CMS.BL
                 return Fail<FolderInfo>(CmsResources.service_Invalidtoken);
             List<FolderInfo> named = GroupFolders(client.UserName);
             FolderInfo union = new FolderInfo { FolderPath = folderPath };
-            for (string path = NormalizePath(folderPath); ; path = path.Substring(0, Math.Max(path.LastIndexOf('/'), 0)))
+            for (string path = NormalizePath(folderPath); ; path = ParentPath(path))
             {
                 List<FolderInfo> nearest = named.FindAll(f => NormalizePath(f.FolderPath).Equals(path, StringComparison.OrdinalIgnoreCase));
                 nearest.ForEach(f => Unite(union, f));
@@ -193,6 +193,14 @@ namespace TA.SOLMEZO.CMS.BL
         internal static string NormalizePath(string path)
         {
             return (path ?? string.Empty).Replace('\\', '/').Trim('/');
+        }
+
+        /// <summary>
+        /// The folder that holds a normalized path; the root's parent is the root.
+        /// </summary>
+        internal static string ParentPath(string path)
+        {
+            return path.Substring(0, Math.Max(path.LastIndexOf('/'), 0));
         }
 
         internal static Result<T> Fail<T>(string message)

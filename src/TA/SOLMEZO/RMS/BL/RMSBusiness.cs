@@ -168,7 +168,7 @@ namespace TA.SOLMEZO.RMS.BL
             foreach (string rmsFilePath in rmsFilePaths)
             {
                 string path = CMSBusiness.NormalizePath(rmsFilePath);
-                string folderPath = path.Substring(0, Math.Max(path.LastIndexOf('/'), 0));
+                string folderPath = CMSBusiness.ParentPath(path);
                 Result<FolderInfo> permission = CheckPermission(client, folderPath, f => f.CanRead);
                 if (!permission.IsSuccess)
                     return CMSBusiness.Fail<List<RMSFileInfo>>(permission.ResultMessage);
