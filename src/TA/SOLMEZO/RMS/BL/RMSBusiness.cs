@@ -137,7 +137,7 @@ namespace TA.SOLMEZO.RMS.BL
         public bool HasPassword(string fileName, string folderPath)
         {
             string path = GetRepositoryPath(folderPath, fileName);
-            return File.Exists(path) && (File.ReadLines(path).FirstOrDefault() ?? string.Empty).StartsWith(CmsResources.RMS_PasswordLine);
+            return File.Exists(path) && IsPasswordLine(File.ReadLines(path).FirstOrDefault());
         }
 
         /// <summary>
@@ -152,7 +152,7 @@ namespace TA.SOLMEZO.RMS.BL
             if (!File.Exists(path))
                 return CMSBusiness.Fail<string[]>(CmsResources.RMS_FileNotFound);
             string[] lines = File.ReadAllLines(path);
-            if (!HasPassword(fileName, folderPath))
+            if (!IsPasswordLine(lines.FirstOrDefault()))
                 return CMSBusiness.Success(lines);
             if (lines[0] != CmsResources.RMS_PasswordLine + password)
                 return CMSBusiness.Fail<string[]>(CmsResources.RMS_WrongPassword);
@@ -204,6 +204,11 @@ namespace TA.SOLMEZO.RMS.BL
         {
             Result<FolderInfo> permission = cmsBusiness.GetSpecificFolderPermissions(client, folderPath);
             return !permission.IsSuccess || right(permission.Value) ? permission : CMSBusiness.Fail<FolderInfo>(CmsResources.service_NoPermission);
+        }
+
+        private static bool IsPasswordLine(string line)
+        {
+            return (line ?? string.Empty).StartsWith(CmsResources.RMS_PasswordLine);
         }
 
         private static string ToLocalPath(string folderPath)
