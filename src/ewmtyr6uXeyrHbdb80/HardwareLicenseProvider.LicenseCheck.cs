@@ -19,7 +19,8 @@ namespace ewmtyr6uXeyrHbdb80
         private static string hardwareIdText = "";
         private static string hardwareInfo = "";
 
-        // Cached hardware values. Each one is looked up once; see the getters in the second part.
+        // Cached hardware values. Each one is looked up once; see the getters in
+        // HardwareLicenseProvider.HardwareInfo.cs.
         private static bool instanceSerialLoaded = false;
         private static string instanceSerial = "";
         private static bool processorIdentityLoaded = false;
