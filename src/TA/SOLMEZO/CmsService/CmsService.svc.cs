@@ -500,7 +500,7 @@ namespace TA.SOLMEZO.CmsService
             try
             {
 
-                result = this.rmsBusiness.DeleteFile(request.FileName, request.FolderPath, request.Client, System.Convert.ToInt32(revOrrefColId));
+                result = this.rmsBusiness.DeleteFile(request.FileName, request.FolderPath, request.Client, revOrrefColId);
                 fileInfo.FileName = request.FileName;
                 fileInfo.IsSuccess = result.IsSuccess;
                 fileInfo.Message = result.ResultMessage;
@@ -512,7 +512,6 @@ namespace TA.SOLMEZO.CmsService
                 fileInfo.FileName = request.FileName;
                 fileInfo.IsSuccess = false;
                 fileInfo.Message = ex.Message;
-                fileInfo.IsSuccess = false;
             }
             return fileInfo;
 
