@@ -198,9 +198,7 @@ namespace TA.SOLMEZO.CmsService
         {
             try
             {
-                var result = cmsBusiness.UpdateApplicationPath(client);
-                //Return result
-                return result;
+                return cmsBusiness.UpdateApplicationPath(client);
             }
             catch (Exception ex)
             {
@@ -374,11 +372,10 @@ namespace TA.SOLMEZO.CmsService
         {
 
             FileResult fileInfo = new FileResult();
-            Result<FolderDetail> result = new Result<FolderDetail>();
 
             try
             {
-                result = this.rmsBusiness.UploadFile(request.FileName, request.FolderPath, request.FileByteStream, request.Client, request.GmtFileCreateDateTime, request.GmtFileUpdateDateTime, request.BackupFileTime);
+                Result<FolderDetail> result = this.rmsBusiness.UploadFile(request.FileName, request.FolderPath, request.FileByteStream, request.Client, request.GmtFileCreateDateTime, request.GmtFileUpdateDateTime, request.BackupFileTime);
 
                 if (result.IsSuccess)
                 {
@@ -415,19 +412,13 @@ namespace TA.SOLMEZO.CmsService
         /// <param name="request">This is a class which has file name, file id, folderpath and client information</param>
         public RemoteFileInfo DownloadFile(DownloadRequest request)
         {
-            RemoteFileInfo remoteFileInfo = null;
-            Result<Stream> downloadResult = null;
-            string checksum = null;
-
-
-            remoteFileInfo = new RemoteFileInfo();
+            RemoteFileInfo remoteFileInfo = new RemoteFileInfo();
             remoteFileInfo.FileName = request.FileName;
-            downloadResult = new Result<Stream>();
-            checksum = string.Empty;
+            string checksum = string.Empty;
 
             int revOrrefColId = 0;
             int.TryParse(request.FileId, out revOrrefColId);
-            downloadResult = this.rmsBusiness.Download(request.FileName, request.FolderPath, revOrrefColId, request.Client, ref checksum, ref remoteFileInfo.GmtFileCreateDateTime, ref remoteFileInfo.GmtFileUpdateDateTime);
+            Result<Stream> downloadResult = this.rmsBusiness.Download(request.FileName, request.FolderPath, revOrrefColId, request.Client, ref checksum, ref remoteFileInfo.GmtFileCreateDateTime, ref remoteFileInfo.GmtFileUpdateDateTime);
             remoteFileInfo.IsSuccess = downloadResult.IsSuccess;
             remoteFileInfo.Message = downloadResult.ResultMessage;
 
@@ -493,14 +484,13 @@ namespace TA.SOLMEZO.CmsService
         public FileResult DeleteFile(DownloadRequest request)
         {
             FileResult fileInfo = new FileResult();
-            Result result = new Result();
             int revOrrefColId = 0;
             int.TryParse(request.FileId, out revOrrefColId);
 
             try
             {
 
-                result = this.rmsBusiness.DeleteFile(request.FileName, request.FolderPath, request.Client, revOrrefColId);
+                Result result = this.rmsBusiness.DeleteFile(request.FileName, request.FolderPath, request.Client, revOrrefColId);
                 fileInfo.FileName = request.FileName;
                 fileInfo.IsSuccess = result.IsSuccess;
                 fileInfo.Message = result.ResultMessage;
@@ -525,8 +515,7 @@ namespace TA.SOLMEZO.CmsService
         /// </summary>
         public Result<string[]> Compare(string fileName, string folderPath, string password, ClientInfo client)
         {
-            Result<string[]>result = this.rmsBusiness.Compare(fileName, folderPath, password,client);
-            return result;
+            return this.rmsBusiness.Compare(fileName, folderPath, password, client);
         }
 
         #endregion Compare
@@ -539,8 +528,7 @@ namespace TA.SOLMEZO.CmsService
         /// <param name="client">Client Information Object</param>
         public Result<List<RMSFileInfo>> GetCollectionOfFileInfo(List<string> lstRmsFilePath, ClientInfo client)
         {
-            Result<List<RMSFileInfo>> result = this.rmsBusiness.GetRMSFileInfo(lstRmsFilePath, client);
-            return result;
+            return this.rmsBusiness.GetRMSFileInfo(lstRmsFilePath, client);
         }
         #endregion GetCollectionOfFileInfo
 
@@ -562,8 +550,7 @@ namespace TA.SOLMEZO.CmsService
 
         public Result<List<RMSFileInfo>> GetRunSuiteTestFiles(string fileName, string filePath, ClientInfo client)
         {
-            Result<List<RMSFileInfo>> result = this.rmsBusiness.GetRunSuiteTestFiles(fileName, filePath, client);
-            return result;
+            return this.rmsBusiness.GetRunSuiteTestFiles(fileName, filePath, client);
         }
         #endregion GetRunSuiteTestFiles
         #endregion Common for Client Enterprise
